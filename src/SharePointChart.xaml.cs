@@ -89,8 +89,10 @@ namespace SLSPConf
             listItems = list.GetItems(CamlQuery.CreateAllItemsQuery());
             // Only Title and the poll field are loaded, keeping each five-second request small.
             listItems2 = sharepointContext.LoadQuery(listItems.Include(item => item["Title"], item => item[InternalFieldName]));
+            // A later tick replaces listItems2 before this reply may arrive, so the reply gets its own items.
+            IEnumerable<ListItem> items = listItems2;
             // The callbacks arrive off the UI thread, so the collection must not be touched here.
-            sharepointContext.ExecuteQueryAsync(new ClientRequestSucceededEventHandler(SucceededCallback), new ClientRequestFailedEventHandler(FailedCallback));
+            sharepointContext.ExecuteQueryAsync(delegate(object sender, ClientRequestSucceededEventArgs e) { SucceededCallback(sender, e, items); }, new ClientRequestFailedEventHandler(FailedCallback));
 
         }
 
@@ -101,6 +103,8 @@ namespace SLSPConf
         /// <param name="e"></param>
         void FailedCallback(object sender, ClientRequestFailedEventArgs e)
         {
+            // Raised on the UI thread, where the application reports it to the page.
+            Dispatcher.BeginInvoke(delegate { throw new InvalidOperationException("Query of list " + ListName + " failed: " + e.Message); });
         }
 
         /// <summary>
@@ -108,21 +112,22 @@ namespace SLSPConf
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void SucceededCallback(object sender, ClientRequestSucceededEventArgs e)
+        /// <param name="items">The items that this request loaded</param>
+        void SucceededCallback(object sender, ClientRequestSucceededEventArgs e, IEnumerable<ListItem> items)
         {
             //Make sure we are running all this on the right thread
-            Dispatcher.BeginInvoke(UpdateDataFromSharePoint);
+            Dispatcher.BeginInvoke(delegate { UpdateDataFromSharePoint(items); });
         }
 
         /// <summary>
         /// After recieving the data from SP, update the Collection
         /// </summary>
-        void UpdateDataFromSharePoint()
+        void UpdateDataFromSharePoint(IEnumerable<ListItem> items)
         {
             // Counts per distinct field text; entries with no value are skipped. For example
             // answers A, B, A give A=2, B=1.
             Dictionary<string, int> dict = new Dictionary<string, int>();
-            foreach(ListItem item in listItems2)
+            foreach(ListItem item in items)
             {
                 if (item[InternalFieldName] == null)
                 {
