@@ -41,7 +41,6 @@ namespace SLSPConf
         #region SharePoint Integration
         ClientContext sharepointContext;
         ListItemCollection listItems;
-        IEnumerable<ListItem> listItems2;
 
         /// <summary>
         /// Handler on the timer that updates the Collection with data every 5 seconds
@@ -88,9 +87,8 @@ namespace SLSPConf
             List list = web.Lists.GetByTitle(ListName);
             listItems = list.GetItems(CamlQuery.CreateAllItemsQuery());
             // Only Title and the poll field are loaded, keeping each five-second request small.
-            listItems2 = sharepointContext.LoadQuery(listItems.Include(item => item["Title"], item => item[InternalFieldName]));
-            // A later tick replaces listItems2 before this reply may arrive, so the reply gets its own items.
-            IEnumerable<ListItem> items = listItems2;
+            // Each reply gets the items of its own query, as a later tick may send another before it arrives.
+            IEnumerable<ListItem> items = sharepointContext.LoadQuery(listItems.Include(item => item["Title"], item => item[InternalFieldName]));
             // The callbacks arrive off the UI thread, so the collection must not be touched here.
             sharepointContext.ExecuteQueryAsync(delegate(object sender, ClientRequestSucceededEventArgs e) { SucceededCallback(sender, e, items); }, new ClientRequestFailedEventHandler(FailedCallback));
 
