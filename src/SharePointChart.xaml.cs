@@ -131,30 +131,30 @@ namespace SLSPConf
                 {
                     continue;
                 }
-                string index = item[InternalFieldName].ToString();
-                if (!dict.ContainsKey(index))
+                string choice = item[InternalFieldName].ToString();
+                if (!dict.ContainsKey(choice))
                 {
-                    dict[index] = 1;
+                    dict[choice] = 1;
                 }
                 else
                 {
-                    dict[index]++;
+                    dict[choice]++;
                 }
             }
             PollCollection aCollection = Resources["Collection"] as PollCollection;            
             // Existing bars are updated in place rather than cleared so the chart keeps its order
             // and animates changes; a choice no longer answered stays with a count of zero.
-            foreach(PollItem i in aCollection)
+            foreach(PollItem pollItem in aCollection)
             {
-                if (dict.ContainsKey(i.SurveyChoice))
+                if (dict.ContainsKey(pollItem.SurveyChoice))
                 {
-                    i.SurveyCount = dict[i.SurveyChoice];
+                    pollItem.SurveyCount = dict[pollItem.SurveyChoice];
                     // Removing matched keys leaves only choices that have no bar yet.
-                    dict.Remove(i.SurveyChoice);
+                    dict.Remove(pollItem.SurveyChoice);
                 }
                 else
                 {
-                    i.SurveyCount = 0;
+                    pollItem.SurveyCount = 0;
                 }
 
             }
